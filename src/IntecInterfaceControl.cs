@@ -28,8 +28,8 @@ namespace Intel.GALDETRO.Hardware.Intec
                 // the opened wrapper.
                 tmpIntecObj.Open(deviceType);
                 numOfDevices = tmpIntecObj.GetNumberOfConnectedDevices();
-                // On either failure the opened object is neither closed nor returned, so the
-                // caller cannot close it.
+                // On either failure the catch below closes the opened object before the
+                // exception goes on, as it is not returned to the caller.
                 if (numOfDevices == 0)
                 {
                     throw new Exception("No Intec connected devices were found");
@@ -45,6 +45,7 @@ namespace Intel.GALDETRO.Hardware.Intec
             }
             catch (Exception ex)
             {
+                CloseDevice(tmpIntecObj);
                 throw (ex);
             }
         }
