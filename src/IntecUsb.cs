@@ -27,8 +27,7 @@ namespace Intel.GALDETRO.Hardware.Intec
         {
             try
             {
-                intecDevice.Initialize
-                    ((IntecUsbDeviceType)(param));
+                intecDevice.Initialize((IntecUsbDeviceType)param);
             }
             catch (Exception ex)
             {
@@ -87,7 +86,7 @@ namespace Intel.GALDETRO.Hardware.Intec
             try
             {
 
-                return (intecDevice.GetDeviceMode(deviceIndex));
+                return intecDevice.GetDeviceMode(deviceIndex);
             }
             catch (Exception ex)
             {
@@ -103,8 +102,7 @@ namespace Intel.GALDETRO.Hardware.Intec
         {
             try
             {
-                intecDevice.SetDeviceMode(deviceIndex,
-                    (IntecDeviceOperationMode)(mode));
+                intecDevice.SetDeviceMode(deviceIndex, (IntecDeviceOperationMode)mode);
             }
             catch (Exception ex)
             {
@@ -207,7 +205,7 @@ namespace Intel.GALDETRO.Hardware.Intec
         {
             try
             {
-                return (intecDevice.GetSubDeviceMode(deviceIndex, subDeviceIndex));
+                return intecDevice.GetSubDeviceMode(deviceIndex, subDeviceIndex);
             }
             catch (Exception ex)
             {
